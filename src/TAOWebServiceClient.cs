@@ -1,3 +1,4 @@
+using System;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 
@@ -14,7 +15,7 @@ namespace NextWay.ExternalIntegration.TSystemsIntegration
         string doOperationTAO(string request, string ssoToken);
     }
 
-    public class TAOWebServiceClient : ClientBase<TAOWebService>, TAOWebService
+    public class TAOWebServiceClient : ClientBase<TAOWebService>, TAOWebService, IDisposable
     {
         public TAOWebServiceClient(Binding binding, EndpointAddress remoteAddress) : base(binding, remoteAddress)
         {
@@ -28,6 +29,19 @@ namespace NextWay.ExternalIntegration.TSystemsIntegration
         public string doOperationTAO(string request, string ssoToken)
         {
             return Channel.doOperationTAO(request, ssoToken);
+        }
+
+        // Closing a faulted channel throws over the error that faulted it, so it is aborted.
+        void IDisposable.Dispose()
+        {
+            if (State == CommunicationState.Faulted)
+            {
+                Abort();
+            }
+            else
+            {
+                Close();
+            }
         }
     }
 }
