@@ -118,20 +118,20 @@ namespace Fenlalio.Communication.Library.TsystemsDispatcherAgent.Dispatchers
         /// </summary>
         public virtual void CallIntegration(string ssoToken, TAOWebServiceClient service)
         {
-            taoServiceResponse XmlTaoService = ExecuteIntegration(ssoToken, service);
+            taoServiceResponse taoResponse = ExecuteIntegration(ssoToken, service);
 
             // A null response adds no report, so the caller gets an empty list for that case.
-            if (XmlTaoService != null)
+            if (taoResponse != null)
             {
                 // The outer resultCode only says the service call itself was accepted; the
                 // business outcome is read from the data payload by ProcessIntegrationResponse.
-                if (XmlTaoService.resultCode.Equals("OK"))
+                if (taoResponse.resultCode.Equals("OK"))
                 {
-                    ProcessIntegrationResponse(XmlTaoService);
+                    ProcessIntegrationResponse(taoResponse);
                 }
                 else
                 {
-                    AddErrorsToDeliveryReportList(reports, targetRecipient, XmlTaoService.resultCode + " " + XmlTaoService.resultMessage);
+                    AddErrorsToDeliveryReportList(reports, targetRecipient, taoResponse.resultCode + " " + taoResponse.resultMessage);
                 }
             }
         }
