@@ -47,7 +47,7 @@ namespace Fenlalio.Communication.Library.TsystemsDispatcherAgent.Dispatchers
             // other item type throws here, outside the try block.
             agentParameters = XmlHelper.DeserializeEntityFromXML<TsystemsRFQDispatcherContentData>(((OutboxItemGenerated)item).ContentData);
             
-            ExternalIntegrationSettings taoWebServiceSettings = RetrieveTAOWebServiceServiceCredencials(agentParameters.CompanyCode);
+            ExternalIntegrationSettings taoWebServiceSettings = RetrieveTAOWebServiceCredentials(agentParameters.CompanyCode);
             if (taoWebServiceSettings != null)
             {
                 BasicHttpBinding TaoBinding = new BasicHttpBinding("TAOWebServiceSoapBinding");
@@ -203,7 +203,7 @@ namespace Fenlalio.Communication.Library.TsystemsDispatcherAgent.Dispatchers
         /// Looks up the "TAOWebService" settings of type TSystems for the company; returns null
         /// when none exist, which SendItem reports as missing configuration.
         /// </summary>
-        private ExternalIntegrationSettings RetrieveTAOWebServiceServiceCredencials(string companyCode)
+        private ExternalIntegrationSettings RetrieveTAOWebServiceCredentials(string companyCode)
         {
             ExternalIntegrationSettingsRepository repository = ExternalIntegrationSettings.Repository;
             ExternalIntegrationSettingsGetByCompanyCodeAndTypeQueryParameters queryParameters = new ExternalIntegrationSettingsGetByCompanyCodeAndTypeQueryParameters();
